@@ -474,8 +474,8 @@ namespace NumberSystem
             INumberSystem aSquared = Square(a);
             INumberSystem bSquared = Square(b);
 
-            NumberSum sum = new NumberSum(new INumberSystem[] { aSquared, bSquared });
-            return sum.Simplify();
+            // NumberArithmetic.Add unwraps a one-term sum, so 3² + 4² comes back as the Rational 25.
+            return NumberArithmetic.Add(aSquared, bSquared);
         }
 
         /// <summary>

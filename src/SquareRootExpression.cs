@@ -133,6 +133,8 @@ namespace NumberSystem
         private static INumberSystem SimplifySum(NumberSum original)
         {
             INumberSystem simplified = original.Simplify();
+            // NumberSum.Simplify keeps a one-term sum, so its term is taken out here.
+            simplified = (simplified as NumberSum)?.GetSingleTerm() ?? simplified;
 
             if (simplified is not NumberSum sum)
                 return new SquareRootExpression(simplified).Simplify();
