@@ -825,7 +825,7 @@ namespace NumberSystem
                 return "-" + sb;
 
             if (coefficient.Denominator == BigInteger.One)
-                return coefficient.Numerator + sb.ToString();
+                return coefficient.SignedNumerator + sb.ToString();
 
             return $"({coefficient}){sb}";
         }

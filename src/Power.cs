@@ -177,15 +177,16 @@ namespace NumberSystem
             this;
 
         /// <summary>
-        /// Sums, products and complex bases need grouping so the exponent applies to the whole
-        /// base: (1+i)^2, not 1+i^2.
+        /// Sums, products, complex and negative bases need grouping so the exponent applies to the
+        /// whole base: (1+i)^2, not 1+i^2, and (-2)^2, not -2^2.
         /// </summary>
         private bool NeedsParentheses()
         {
             return
                 Base is NumberSum
                 || Base is NumberProduct
-                || Base is ComplexNumber;
+                || Base is ComplexNumber
+                || Base.IsNegative;
         }
 
         public override string ToString()
