@@ -37,8 +37,8 @@ public sealed class Logarithm : INumberSystem, IEquatable<Logarithm>
     /// log_b(1) = 0 for every base. Only an argument that is exactly Rational 1 counts.
     /// </summary>
     public bool IsZero => Argument is Rational a && a == Rational.One;
-    public bool IsOne => Base == Argument;
-    public bool IsMinusOne => new NumberProduct(Base, Argument).IsOne;
+    public bool IsOne => Base.Equals(Argument);
+    public bool IsMinusOne => new NumberProduct(Base, Argument).Simplify().IsOne;
 
     public bool IsRational
     {

@@ -1,0 +1,19 @@
+using NumberSystem;
+
+namespace NumberSystem.Tests;
+
+public class ConstantsTests
+{
+    [Fact]
+    public void ConstantsLogarithmsAndInfinity()
+    {
+        Assert.True(Pi.TryGetPiCoefficient(NumberExpressionParser.Parse("3π/4"), out Rational coefficient));
+        Assert.Equal(new Rational(3, 4), coefficient);
+        Assert.True(new Logarithm(2, 2).IsOne);
+        Assert.True(new Logarithm(new Rational(2), new Rational(1, 2)).IsMinusOne);
+        Assert.False(new Logarithm(2, 8).IsOne || new Logarithm(2, 8).IsMinusOne);
+        Assert.Equal(new Logarithm(new Rational(2), new Rational(1, 8)), -new Logarithm(2, 8));
+        Assert.Throws<ArgumentException>(() => new Logarithm(1, 8));
+        Assert.IsType<Undefined>(NumberArithmetic.Add(Infinity.Positive, Infinity.Negative));
+    }
+}
