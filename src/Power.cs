@@ -110,7 +110,7 @@ namespace NumberSystem
                 // (-2)^2 and (-2)^-2 are positive, while (-2)^3 is negative.
                 if (Base is Rational b
                     && Exponent.Value is Rational exp
-                    && b.Numerator < 0
+                    && b.IsNegative
                     && exp.Denominator == BigInteger.One)
                 {
                     return
@@ -133,7 +133,7 @@ namespace NumberSystem
                 // negative value.
                 if (Base is Rational b
                     && Exponent.Value is Rational exp
-                    && b.Numerator < 0
+                    && b.IsNegative
                     && exp.Denominator == BigInteger.One)
                 {
                     return

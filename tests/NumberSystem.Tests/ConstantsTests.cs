@@ -16,4 +16,11 @@ public class ConstantsTests
         Assert.Throws<ArgumentException>(() => new Logarithm(1, 8));
         Assert.IsType<Undefined>(NumberArithmetic.Add(Infinity.Positive, Infinity.Negative));
     }
+
+    [Fact]
+    public void SquareOfANegativeBase_IsPositive()
+    {
+        Assert.True(new Power(new Rational(-2), 2).IsPositive);
+        Assert.False(new Power(new Rational(-2), 2).IsNegative);
+    }
 }
