@@ -306,7 +306,8 @@ namespace NumberSystem
         }
 
         /// <summary>
-        /// Adds a term that is not a product; an equal term already present is doubled.
+        /// Adds a term that is not a product; an equal term already present is doubled, and a
+        /// product c·term already present merges through AddProduct, so [3pi] plus pi gives [4pi].
         /// </summary>
         private void AddLikeTerm(INumberSystem term)
         {
@@ -320,7 +321,7 @@ namespace NumberSystem
                 return;
             }
 
-            _terms.Add(term);
+            AddProduct(new NumberProduct(Rational.One, term));
         }
 
         /// <summary>
