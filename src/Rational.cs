@@ -600,7 +600,7 @@ public sealed class Rational : INumberSystem, IComparable<Rational>, IEquatable<
             return false;
 
         if (!Integer.TryGetNthRoot(
-            value.Numerator,
+            value.SignedNumerator,
             n,
             out var numerator))
             return false;
@@ -614,7 +614,7 @@ public sealed class Rational : INumberSystem, IComparable<Rational>, IEquatable<
         // Raising the roots back to the n-th power keeps only exact roots, and any mismatch
         // returns false.
         if (BigInteger.Pow(numerator, n)
-            != value.Numerator)
+            != value.SignedNumerator)
             return false;
 
         if (BigInteger.Pow(denominator, n)

@@ -15,4 +15,11 @@ public class RationalTests
         Assert.Equal(new BigInteger(-4), new Rational(-7, 2).IntegerPart);
         Assert.Equal(new Rational(-27, 8), new Rational(-2, 3).PowerFraction(-3));
     }
+
+    [Fact]
+    public void OddRootOfANegative_IsNegative()
+    {
+        Assert.True(Rational.TryRationalNthRoot(new Rational(-8, 27), 3, out Rational root));
+        Assert.Equal(new Rational(-2, 3), root);
+    }
 }
