@@ -124,10 +124,11 @@ namespace NumberSystem
 
             // 2. Newton 방법으로 근삿값 구하기
             int bitlen = (int)value.GetBitLength();
-            // Example 27 with n = 3: 5 bits, guessBits 2, start 2. The Newton step gives (2*2 +
-            // 27/4)/3 = 3, which is not smaller, so the loop stops at 2.
+            // The start 2^guessBits is above the root. Example 27 with n = 3: 5 bits, guessBits 2,
+            // start 4. The Newton step gives (2*4 + 27/16)/3 = 3, then (2*3 + 27/9)/3 = 3, which is
+            // not smaller, so the loop stops at 3.
             int guessBits = (bitlen + n - 1) / n;
-            BigInteger r0 = BigInteger.One << Math.Max(0, guessBits - 1);
+            BigInteger r0 = BigInteger.One << guessBits;
             if (r0 == 0) r0 = 1;
 
             while (true)
@@ -135,9 +136,8 @@ namespace NumberSystem
                 var pw = BigInteger.Pow(r0, n - 1);
                 if (pw == 0) break;
                 BigInteger r1 = ((BigInteger)(n - 1) * r0 + value / pw) / n;
-                // Newton stops as soon as a step no longer decreases. The stepping loops below
-                // then move r0 to the exact floor root, so 2 becomes 3 for 27 and the check
-                // passes.
+                // From above, Newton falls to the floor root and stops as soon as a step no
+                // longer decreases. The stepping loops below then only confirm the floor root.
                 if (r1 >= r0) break;
                 r0 = r1;
             }

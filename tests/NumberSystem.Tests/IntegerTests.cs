@@ -15,5 +15,7 @@ public class IntegerTests
         Assert.Equal(new[] { -1, 2, 2, 3 }, Integer.GetPrimeFactors(-12, includeNegative: true));
         Assert.True(Integer.TryGetNthRoot(-27, 3, out BigInteger root));
         Assert.Equal(new BigInteger(-3), root);
+        Assert.True(Integer.TryGetNthRoot(BigInteger.Pow(3_000_000_000_000_000, 2), 2, out BigInteger largeRoot));
+        Assert.Equal(new BigInteger(3_000_000_000_000_000), largeRoot);
     }
 }
