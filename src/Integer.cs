@@ -161,10 +161,10 @@ namespace NumberSystem
         public static Dictionary<BigInteger, int> Factorize(BigInteger n)
         {
             // The map gives each prime its exponent: 360 gives {2:3, 3:2, 5:1}. Zero gives an
-            // empty map, and so does 1.
+            // empty map, and so does 1. The sign is dropped, so -15 gives {3:1, 5:1}.
             var result = new Dictionary<BigInteger, int>();
             if (n.IsZero) return result;
-            BigInteger d = n;
+            BigInteger d = BigInteger.Abs(n);
             int count;
 
             // 2 제거
