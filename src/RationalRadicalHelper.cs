@@ -117,18 +117,12 @@ namespace NumberSystem
             // This starts at zero but is copied out only when a root term is found.
             Rational foundRadicalCoefficient = Rational.Zero;
             Radical? foundRadical = null;
-            bool hasRational = false;
 
             foreach (INumberSystem term in sum.Terms)
             {
                 if (term is Rational termRational)
                 {
-                    if (!hasRational)
-                    {
-                        foundRationalPart = termRational;
-                        hasRational = true;
-                    }
-
+                    foundRationalPart += termRational;
                     continue;
                 }
 
@@ -203,10 +197,8 @@ namespace NumberSystem
                     return true;
 
                 case NumberSum { IsRational: true } sum:
-                    // This relies on IsRational and takes the first term as the value; a
-                    // non-Rational first term gives zero.
-                    result = sum.Terms[0] as Rational ?? Rational.Zero;
-                    return true;
+                    // Every term is Rational, so TrySplitSum adds them up; an empty sum gives zero.
+                    return TrySplitSum(sum, out result, out _, out _);
 
                 default:
                     result = Rational.Zero;
@@ -247,7 +239,7 @@ namespace NumberSystem
         }
 
         /// <summary>
-        /// Reads a sum as p + q√r. Unlike TrySplitSum, it adds up all rational terms and merges
+        /// Reads a sum as p + q√r. It adds up all rational terms and, unlike TrySplitSum, merges
         /// square-root terms that share a radicand. For example, 1 + 2√3 + 1/2 + √3 gives p = 3/2,
         /// q = 3 and r = 3.
         /// </summary>
