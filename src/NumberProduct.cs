@@ -183,10 +183,11 @@ namespace NumberSystem
         {
             if (factor == null) throw new ArgumentNullException(nameof(factor));
 
-            // A zero drops every factor gathered so far, including any infinity. Factors added
+            // A zero drops every factor gathered so far, unless an infinity or undefined is among
+            // them: then the zero is appended, so the product reads as undefined. Factors added
             // after it are still appended, so zero detection relies on Any rather than on the list
             // holding a single zero.
-            if (factor.IsZero)
+            if (factor.IsZero && !_factors.Any(x => x.IsInfinity || x.IsUndefined))
             {
                 _factors.Clear();
                 _factors.Add(Rational.Zero);
@@ -368,6 +369,10 @@ namespace NumberSystem
             // Radical pairs are merged before repeated factors are counted. That way √3·√3 becomes
             // 3 rather than a power of √3.
             body = CombineSameRadicals(body);
+            // The rationals that merged pairs give join the coefficient, so 2·√2·√2 becomes 4.
+            foreach (var merged in body.OfType<Rational>())
+                coefficient *= merged;
+            body.RemoveAll(x => x is Rational);
             body = CombineRepeatedFactors(body);
 
             var result = new List<INumberSystem>();
@@ -928,8 +933,9 @@ namespace NumberSystem
         {
             int hash = 17;
 
+            // Added up, so the order of the factors does not matter, as in Equals.
             foreach (var factor in _factors)
-                hash = hash * 31 + factor.GetHashCode();
+                hash += factor.GetHashCode();
 
             return hash;
         }

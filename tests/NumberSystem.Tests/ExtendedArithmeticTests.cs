@@ -10,6 +10,7 @@ public class ExtendedArithmeticTests
         Assert.Equal(Infinity.Positive, NumberOperation.Divide(Rational.One, Rational.Zero));
         Assert.Equal(Infinity.Negative, NumberOperation.Divide(Rational.MinusOne, Rational.Zero));
         Assert.IsType<Undefined>(((NumberValue)0 / (NumberValue)0).Value);
+        Assert.IsType<Undefined>(new NumberProduct(Infinity.Positive, Rational.Zero).Simplify());
     }
 
     [Fact]

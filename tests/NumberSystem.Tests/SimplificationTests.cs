@@ -8,7 +8,8 @@ public class SimplificationTests
     public void Simplify_ReducesRootsProductsAndAbsoluteValues()
     {
         Assert.Equal(new Radical(2, 2), new Radical(6, 8).Simplify());
-        Assert.Equal("4", new NumberProduct(new Rational(2), new Radical(2), new Radical(2)).Simplify().ToString());
+        Assert.Equal(new Rational(4), new NumberProduct(new Rational(2), new Radical(2), new Radical(2)).Simplify());
+        Assert.Contains(new NumberProduct(Pi.Instance, new Rational(2)), new HashSet<NumberProduct> { new NumberProduct(new Rational(2), Pi.Instance) });
         Assert.Equal(new Rational(5), new AbsoluteValue(new Rational(-5)).Simplify());
     }
 
