@@ -486,9 +486,14 @@ namespace NumberSystem
 
             StringBuilder inside = new StringBuilder();
 
-            // A zero numerator is left out; if both are zero the result is "0".
+            // A zero numerator is left out; if both are zero the result is "0". The non-rational
+            // body of the real part follows its numerator.
             if (realNumerator != BigInteger.Zero)
+            {
                 inside.Append(realNumerator);
+                if (Real.Kind != TypeOfNumber.Rational)
+                    inside.Append(Real is NumberProduct realProduct ? realProduct.BodyToLaTeX() : Real.ToLaTeX());
+            }
 
             if (imagNumerator != BigInteger.Zero)
             {
@@ -496,6 +501,8 @@ namespace NumberSystem
 
                 if (inside.Length > 0)
                     inside.Append(imagNumerator > BigInteger.Zero ? "+" : "-");
+                else if (imagNumerator < BigInteger.Zero)
+                    inside.Append("-");
 
                 // A unit coefficient is not written, giving i rather than 1i.
                 if (!coeffAbs.IsOne)
