@@ -177,8 +177,9 @@ namespace NumberSystem
             this;
 
         /// <summary>
-        /// Sums, products, complex and negative bases need grouping so the exponent applies to the
-        /// whole base: (1+i)^2, not 1+i^2, and (-2)^2, not -2^2.
+        /// Sums, products, complex, negative, fractional and power bases need grouping so the
+        /// exponent applies to the whole base: (1+i)^2, not 1+i^2, (-2)^2, not -2^2, and (1/2)^3,
+        /// not 1/2^3.
         /// </summary>
         private bool NeedsParentheses()
         {
@@ -186,6 +187,8 @@ namespace NumberSystem
                 Base is NumberSum
                 || Base is NumberProduct
                 || Base is ComplexNumber
+                || Base is Power
+                || (Base is Rational r && r.Denominator != BigInteger.One)
                 || Base.IsNegative;
         }
 
@@ -240,7 +243,7 @@ namespace NumberSystem
             return LaTexRenderer.Render(ToLaTeX(), fontSize, padding);
         }
 
-        public INumberSystem Abs() => this;
+        public INumberSystem Abs() => IsNegative ? Negate() : this;
         public bool Equals(Power? other) =>
             other != null &&
             Base.Equals(other.Base) &&

@@ -22,5 +22,6 @@ public class ConstantsTests
     {
         Assert.True(new Power(new Rational(-2), 2).IsPositive);
         Assert.False(new Power(new Rational(-2), 2).IsNegative);
+        Assert.True(new Power(new Rational(-2), 3).Abs().IsPositive);
     }
 }

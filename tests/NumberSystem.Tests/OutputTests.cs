@@ -22,5 +22,7 @@ public class OutputTests
     {
         Assert.Equal("1 - 2√2", NumberExpressionParser.Parse("1-2√2").ToString());
         Assert.Equal("\\left(-2\\right)^{2}", new Power(new Rational(-2), 2).ToLaTeX());
+        Assert.Equal("(1/2)^3", new Power(new Rational(1, 2), 3).ToString());
+        Assert.Equal("(2^3)^2", new Power(new Power(new Rational(2), 3), 2).ToString());
     }
 }
