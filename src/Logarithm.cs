@@ -44,9 +44,20 @@ public sealed class Logarithm : INumberSystem, IEquatable<Logarithm>
     {
         get
         {
-            if (Base.Equals(Argument))
+            if (Base.Equals(Argument) || IsZero)
             {
                 return true;
+            }
+            // An argument that is a whole power of a rational base is rational too: log_2 8 = 3
+            // and log_2(1/8) = -3. Powers of the base step away from 1 until they reach the
+            // argument, or its reciprocal when the two lie on opposite sides of 1.
+            if (Base is Rational b && Argument is Rational a)
+            {
+                Rational target = (a > Rational.One) == (b > Rational.One) ? a : Rational.One / a;
+                Rational power = b;
+                while (b > Rational.One ? power < target : power > target)
+                    power *= b;
+                return power == target;
             }
             else return false;
         }
