@@ -428,7 +428,7 @@ namespace NumberSystem
             return ToString(CommonDenominatorMode.All);
         }
 
-        public string ToString(global::NumberSystem.CommonDenominatorMode mode)
+        public string ToString(CommonDenominatorMode mode)
         {
             return BuildString(mode, false);
         }
@@ -438,7 +438,7 @@ namespace NumberSystem
             return ToLaTeX(CommonDenominatorMode.All);
         }
 
-        public string ToLaTeX(global::NumberSystem.CommonDenominatorMode mode)
+        public string ToLaTeX(CommonDenominatorMode mode)
         {
             return BuildString(mode, true);
         }
