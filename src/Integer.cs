@@ -135,7 +135,7 @@ namespace NumberSystem
             {
                 var pw = BigInteger.Pow(r0, n - 1);
                 if (pw == 0) break;
-                BigInteger r1 = ((BigInteger)(n - 1) * r0 + value / pw) / n;
+                BigInteger r1 = ((n - 1) * r0 + value / pw) / n;
                 // From above, Newton falls to the floor root and stops as soon as a step no
                 // longer decreases. The stepping loops below then only confirm the floor root.
                 if (r1 >= r0) break;

@@ -117,7 +117,7 @@ public static class NumberExpressionParser
                 _pos++;
                 // With a parenthesis, √ takes only that group, and a following ^ applies to the
                 // root: √(2)^2 is (√2)^2. Without one, √2^2 is √(2^2).
-                INumberSystem operand = Peek() == '(' ? (INumberSystem)ParsePrimary() : ParsePower();
+                INumberSystem operand = Peek() == '(' ? ParsePrimary() : ParsePower();
                 return Radical.Sqrt(operand);
             }
             if (char.IsLetter(c))
