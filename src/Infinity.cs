@@ -125,13 +125,7 @@ namespace NumberSystem
         /// </summary>
         public static Infinity operator -(Infinity? value)
         {
-            Infinity? negated = value?.Negate();
-            if (negated is null)
-            {
-                throw new ArgumentNullException(nameof(value));
-            }
-
-            return negated;
+            return value?.Negate() ?? throw new ArgumentNullException(nameof(value));
         }
     }
 }

@@ -26,8 +26,7 @@ namespace NumberSystem
             if (padding < 0) padding = 0;
             try
             {
-                var parser = Parser;
-                var formula = parser.Parse(latex);
+                var formula = Parser.Parse(latex);
                 var environment = WpfTeXEnvironment.Create(XamlMath.TexStyle.Display, fontSize);
                 var geometry = formula.RenderToGeometry(environment, fontSize);
                 // Empty geometry falls back to plain text of the source, the same as a parse
@@ -82,8 +81,7 @@ namespace NumberSystem
                     latex = "0";
                 if (fontSize <= 0) fontSize = 24;
                 if (padding < 0) padding = 0;
-                var parser = Parser;
-                var formula = parser.Parse(latex);
+                var formula = Parser.Parse(latex);
                 var environment = WpfTeXEnvironment.Create(XamlMath.TexStyle.Display, fontSize);
                 var geometry = formula.RenderToGeometry(environment, fontSize);
                 if (geometry == null || geometry.IsEmpty())

@@ -382,14 +382,11 @@ public sealed class Rational : INumberSystem, IComparable<Rational>, IEquatable<
             if (IsZero)
                 return BigInteger.Zero;
 
-            BigInteger absNumerator =
-                Sign < 0 ? -Numerator : Numerator;
-
             BigInteger quotient =
-                absNumerator / Denominator;
+                SignedNumerator / Denominator;
 
             BigInteger remainder =
-                absNumerator % Denominator;
+                SignedNumerator % Denominator;
 
             // BigInteger division truncates toward zero, so a negative remainder moves the
             // quotient down to the floor. Example −7/2: −3 with remainder −1 becomes −4.

@@ -223,7 +223,6 @@ namespace NumberSystem
 
             if (value is NumberProduct product)
             {
-                Rational coefficient = product.GetRationalCoefficient();
                 IReadOnlyList<INumberSystem> nonRationalFactors = product.WithoutRationalCoefficient();
 
                 return nonRationalFactors.Count == 1 && nonRationalFactors[0] is Radical;
