@@ -340,17 +340,17 @@ namespace NumberSystem
 
             // Principal root through the double polar form, so the result carries rounding error.
             // For −8, r = 8 and θ = π, giving about 1 + 1.732i, not −2.
-            System.Numerics.Complex C = z.GetComplexOfNumerics();
-            double r = C.Magnitude;
-            double θ = Math.Atan2(C.Imaginary, C.Real);
+            System.Numerics.Complex complex = z.GetComplexOfNumerics();
+            double r = complex.Magnitude;
+            double θ = Math.Atan2(complex.Imaginary, complex.Real);
 
-            double realPartOfResult = Math.Pow(r, 1.0 / 3.0);
-            double zeta = θ / 3;
+            double rootModulus = Math.Pow(r, 1.0 / 3.0);
+            double rootAngle = θ / 3;
 
-            double aActual = realPartOfResult * Math.Cos(zeta);
-            double bActual = realPartOfResult * Math.Sin(zeta);
+            double real = rootModulus * Math.Cos(rootAngle);
+            double imaginary = rootModulus * Math.Sin(rootAngle);
 
-            return new ComplexNumber(new Rational(aActual), new Rational(bActual));
+            return new ComplexNumber(new Rational(real), new Rational(imaginary));
         }
 
         public override string ToString()

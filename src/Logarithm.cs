@@ -138,14 +138,14 @@ public sealed class Logarithm : INumberSystem, IEquatable<Logarithm>
         if (IsZero)
             return 0;
 
-        // Here a is the base and b the argument. The sign is exact: it is positive when both are
-        // above 1 or both are below 1. For example, log_{1/2}(1/4) = 2 and log_2(1/4) = −2.
-        if (Base is Rational a && Argument is Rational b)
+        // The sign is exact: it is positive when both are above 1 or both are below 1. For
+        // example, log_{1/2}(1/4) = 2 and log_2(1/4) = −2.
+        if (Base is Rational b && Argument is Rational a)
         {
-            bool p = a > Rational.One;
-            bool q = b > Rational.One;
+            bool baseAboveOne = b > Rational.One;
+            bool argumentAboveOne = a > Rational.One;
 
-            return p == q ? 1 : -1;
+            return baseAboveOne == argumentAboveOne ? 1 : -1;
         }
 
         // Otherwise the sign comes from the double approximation Math.Log(argument, base).
