@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace NumberSystem
 {
-    // ========= 1) 정수 = BigInteger 기반 ==========
+    // ========= 정수 = BigInteger 기반 ==========
     public static class Integer
     {
         // 소수 판정 (시행 나눗셈)
@@ -122,7 +122,7 @@ namespace NumberSystem
                 return false;
             }
 
-            // 2. Newton 방법으로 근삿값 구하기
+            // Newton 방법으로 근삿값 구하기
             int bitlen = (int)value.GetBitLength();
             // The start 2^guessBits is above the root. Example 27 with n = 3: 5 bits, guessBits 2,
             // start 4. The Newton step gives (2*4 + 27/16)/3 = 3, then (2*3 + 27/9)/3 = 3, which is
@@ -142,11 +142,11 @@ namespace NumberSystem
                 r0 = r1;
             }
 
-            // 3. 초과하면 깍는 식으로
+            // 초과하면 깍는 식으로
             while (BigInteger.Pow(r0 + 1, n) <= value) r0++;
             while (BigInteger.Pow(r0, n) > value) r0--;
 
-            // 4. 검증
+            // 검증
             if (BigInteger.Pow(r0, n) == value)
             {
                 root = r0;

@@ -758,7 +758,7 @@ namespace NumberSystem
                 foreach (var factor in p.WithoutRationalCoefficient())
                     reciprocal.Add(new Power(factor, -1));
 
-                // ★ 핵심: 생성 후 다시 정리
+                // 생성 후 다시 정리
                 return new NumberProduct(reciprocal).Simplify();
             }
 
