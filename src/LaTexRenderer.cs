@@ -130,7 +130,7 @@ namespace NumberSystem
             canvas.Height = textBlock.DesiredSize.Height + padding * 2;
             return canvas;
         }
-        public static TextBlock CreateMeasuredText(string text, double fontSize, string fontFamily = "Cambria Math")
+        public static TextBlock CreateMeasuredText(string text, double fontSize, string fontFamily = DefaultFontFamily)
         {
             var textBlock = new TextBlock
             {

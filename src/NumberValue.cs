@@ -1,6 +1,5 @@
 using System;
 using Canvas = System.Windows.Controls.Canvas;
-using NumberSystem;
 
 namespace NumberSystem
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Numerics;
 using Canvas = System.Windows.Controls.Canvas;
-using NumberSystem;
 
 namespace NumberSystem
 {

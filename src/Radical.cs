@@ -164,7 +164,7 @@ public sealed class Radical : INumberSystem, IEquatable<Radical>
     public static INumberSystem Sqrt(Rational value)
         => FromRational(2L, value);
 
-    // 음수의 제곱근은, NumberType에 따른 값이 명확하게 처리되는 경우를 제외하고는,
+    // 음수의 제곱근은, TypeOfNumber에 따른 값이 명확하게 처리되는 경우를 제외하고는,
     // 복소수로 표현되므로 ComplexNumber로 처리하여야 함.
     public static INumberSystem Sqrt(INumberSystem value)
     {
